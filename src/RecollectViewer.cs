@@ -22,6 +22,7 @@ namespace AIChatViewer
     public enum SearchTargetType
     {
         Both = 0,
+        ExchangeOnly = Both,
         PromptOnly = 1,
         ResponseOnly = 2
     }
@@ -235,6 +236,7 @@ namespace AIChatViewer
     public enum AITargetType
     {
         All = 0,
+        None = All,
         ChatGPT = 1,
         Gemini = 2,
         Claude = 3

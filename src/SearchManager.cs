@@ -22,7 +22,7 @@ namespace AIChatViewer
     /// </summary>
     public class SearchManager
     {
-        private static readonly MarkdownPipeline s_pipeline = new MarkdownPipelineBuilder().UseAdvancedExtensions().Build();
+        internal static readonly MarkdownPipeline s_pipeline = new MarkdownPipelineBuilder().UseAdvancedExtensions().Build();
 
         /// <summary>
         /// Keywords split on ASCII and full-width spaces, and all of them must match. Input that is
