@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 
@@ -18,12 +19,18 @@ namespace AIChatViewer
         internal List<Class1> GeminiList { get; private set; } = new List<Class1>();
         internal List<ClaudeConversation> ClaudeList { get; private set; } = new List<ClaudeConversation>();
         internal TreeView Tree => treeView1;
+        internal SearchHistoryManager History { get; } = new SearchHistoryManager();
+
+        private readonly SearchManager searchManager = new SearchManager();
+        private string[] lastKeywords = new string[0];
 
         public Form1()
         {
             InitializeComponent();
             Settings = LoadSettings();
             ApplyTexts();
+            ListViewSortHelper.Attach(resultsListView);
+            RefreshHistory();
         }
 
         private async void Form1_Load(object sender, EventArgs e)
@@ -42,6 +49,30 @@ namespace AIChatViewer
             openClaudeMenuItem.Text = Localizer.Get("menu.openClaude");
             exitMenuItem.Text = Localizer.Get("menu.exit");
             treeTabPage.Text = Localizer.Get("tab.tree");
+            searchTabPage.Text = Localizer.Get("tab.search");
+            searchButton.Text = Localizer.Get("search.button");
+            advancedCheckBox.Text = Localizer.Get("search.advanced");
+            excludeLabel.Text = Localizer.Get("search.exclude");
+            hasCodeCheckBox.Text = Localizer.Get("search.hasCode");
+            hasAttachmentCheckBox.Text = Localizer.Get("search.hasAttachment");
+            startDateLabel.Text = Localizer.Get("search.startDate");
+            endDateLabel.Text = Localizer.Get("search.endDate");
+            targetLabel.Text = Localizer.Get("search.target");
+            aiLabel.Text = Localizer.Get("search.ai");
+            aiColumnHeader.Text = Localizer.Get("search.column.ai");
+            dateColumnHeader.Text = Localizer.Get("search.column.date");
+            titleColumnHeader.Text = Localizer.Get("search.column.title");
+            FillList(targetComboBox, "search.targetTypes");
+            FillList(aiComboBox, "search.aiTargets");
+        }
+
+        /// <summary>Fills a list that follows an enum's order, keeping the selected index.</summary>
+        private static void FillList(ComboBox comboBox, string key)
+        {
+            int selected = Math.Max(0, comboBox.SelectedIndex);
+            comboBox.Items.Clear();
+            comboBox.Items.AddRange(Localizer.GetStringList(key).ToArray<object>());
+            comboBox.SelectedIndex = Math.Min(selected, comboBox.Items.Count - 1);
         }
 
         private static JsonData LoadSettings()
@@ -171,6 +202,164 @@ namespace AIChatViewer
             {
                 path = dialog.ShowDialog(this) == DialogResult.OK ? dialog.FileName : null;
                 return path != null;
+            }
+        }
+
+        /// <summary>The condition the search controls hold; the defaults when the filters are off.</summary>
+        internal SearchCondition BuildCondition()
+        {
+            var condition = new SearchCondition { Keyword = keywordComboBox.Text };
+            if (advancedCheckBox.Checked)
+            {
+                condition.ExcludeKeyword = excludeTextBox.Text;
+                condition.HasCode = hasCodeCheckBox.Checked;
+                condition.HasAttachment = hasAttachmentCheckBox.Checked;
+                condition.StartDate = startDatePicker.Checked ? startDatePicker.Value.Date : (DateTime?)null;
+                condition.EndDate = endDatePicker.Checked ? endDatePicker.Value.Date : (DateTime?)null;
+                condition.TargetType = (SearchTargetType)targetComboBox.SelectedIndex;
+                condition.AITarget = (AITargetType)aiComboBox.SelectedIndex;
+            }
+            return condition;
+        }
+
+        /// <summary>Puts a remembered condition back into the controls.</summary>
+        internal void RestoreCondition(SearchCondition condition)
+        {
+            keywordComboBox.Text = condition.Keyword;
+            advancedCheckBox.Checked = condition.HasAnySpecialCondition();
+            excludeTextBox.Text = condition.ExcludeKeyword;
+            hasCodeCheckBox.Checked = condition.HasCode;
+            hasAttachmentCheckBox.Checked = condition.HasAttachment;
+            startDatePicker.Checked = condition.StartDate.HasValue;
+            startDatePicker.Value = condition.StartDate ?? DateTime.Today;
+            endDatePicker.Checked = condition.EndDate.HasValue;
+            endDatePicker.Value = condition.EndDate ?? DateTime.Today;
+            targetComboBox.SelectedIndex = (int)condition.TargetType;
+            aiComboBox.SelectedIndex = (int)condition.AITarget;
+        }
+
+        /// <summary>Searches the loaded lists with the controls' condition and remembers it.</summary>
+        internal List<SearchResult> RunSearch()
+        {
+            var condition = BuildCondition();
+            var results = searchManager.Search(condition, GeminiList, GptList, ClaudeList);
+            lastKeywords = condition.Keyword.Split(new[] { ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries);
+            History.Add(condition);
+            RefreshHistory();
+
+            resultsListView.BeginUpdate();
+            // A column sort from the last search would reorder the newest-first results.
+            resultsListView.ListViewItemSorter = null;
+            resultsListView.Items.Clear();
+            foreach (var result in results)
+            {
+                string date = result.Date.HasValue ? result.Date.Value.ToString("yyyy/MM/dd HH:mm") : "";
+                resultsListView.Items.Add(new ListViewItem(new[] { result.SourceAI, date, result.Title }) { Tag = result });
+            }
+            resultsListView.EndUpdate();
+            return results;
+        }
+
+        private void RefreshHistory()
+        {
+            string text = keywordComboBox.Text;
+            keywordComboBox.Items.Clear();
+            keywordComboBox.Items.AddRange(History.GetDisplayStrings().ToArray<object>());
+            keywordComboBox.Text = text;
+        }
+
+        /// <summary>Restores a history entry picked from the drop-down and runs it.</summary>
+        private void PickHistory(string displayText)
+        {
+            var item = History.FindByDisplayString(displayText);
+            if (item != null)
+            {
+                RestoreCondition(item.Condition);
+                RunSearch();
+            }
+        }
+
+        /// <summary>
+        /// The tree node of a hit: ChatGPT and Claude by Tag, Gemini by the day node whose label
+        /// holds the hit's date.
+        /// </summary>
+        internal TreeNode FindNode(SearchResult result)
+        {
+            foreach (var node in AllNodes(treeView1.Nodes))
+            {
+                if (result.RawData is Class1)
+                {
+                    if (result.Date.HasValue && node.Tag is TreeNodeData day && day.Day > 0
+                        && TreeLabelFormatter.GetGeminiTreeDateSearchPatterns(result.Date.Value).Any(node.Text.Contains))
+                        return node;
+                }
+                else if (node.Tag == result.RawData)
+                {
+                    return node;
+                }
+            }
+            return null;
+        }
+
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (var child in AllNodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        private SearchResult SelectedResult =>
+            resultsListView.SelectedItems.Count == 1 ? resultsListView.SelectedItems[0].Tag as SearchResult : null;
+
+        private void searchButton_Click(object sender, EventArgs e)
+        {
+            RunSearch();
+        }
+
+        private void keywordComboBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                e.SuppressKeyPress = true;
+                // Mono picks an entry with the keys and Enter without SelectionChangeCommitted.
+                if (keywordComboBox.SelectedIndex >= 0 && keywordComboBox.Text == keywordComboBox.SelectedItem as string)
+                    PickHistory(keywordComboBox.Text);
+                else
+                    RunSearch();
+            }
+        }
+
+        private void keywordComboBox_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            string picked = keywordComboBox.SelectedItem as string;
+            // After this event the box shows the picked display text, so the restore runs after it.
+            BeginInvoke((Action)(() => PickHistory(picked)));
+        }
+
+        private void advancedCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            advancedPanel.Visible = advancedCheckBox.Checked;
+        }
+
+        private void resultsListView_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            var result = SelectedResult;
+            if (result != null)
+                webView21.NavigateToString(HTMLGenerator.BuildSearchResultHtml(result, lastKeywords, FolderOf(Settings.gptPath), FolderOf(Settings.geminiPath)));
+        }
+
+        private void resultsListView_DoubleClick(object sender, EventArgs e)
+        {
+            var node = SelectedResult == null ? null : FindNode(SelectedResult);
+            if (node != null)
+            {
+                tabControl1.SelectedTab = treeTabPage;
+                treeView1.SelectedNode = node;
+                node.EnsureVisible();
+                treeView1.Focus();
             }
         }
 
