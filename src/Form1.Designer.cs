@@ -61,6 +61,18 @@ namespace AIChatViewer
             this.dateColumnHeader = new System.Windows.Forms.ColumnHeader();
             this.titleColumnHeader = new System.Windows.Forms.ColumnHeader();
             this.webView21 = new Microsoft.Web.WebView2.WinForms.WebView2();
+            this.blockContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.promptAndAnswerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.promptOnlyMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.answerOnlyMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.scopeSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.markdownMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.plainTextMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.formatSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.copyClipboardMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveFileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveSocialPngMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveFullPngMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuStrip1.SuspendLayout();
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
@@ -126,6 +138,31 @@ namespace AIChatViewer
             this.treeView1.HideSelection = false;
             this.treeView1.Name = "treeView1";
             this.treeView1.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView1_AfterSelect);
+            this.treeView1.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseClick);
+            // 
+            // blockContextMenu: the scope, the format, then what to do with the block
+            // 
+            this.blockContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.promptAndAnswerMenuItem, this.promptOnlyMenuItem, this.answerOnlyMenuItem, this.scopeSeparator,
+            this.markdownMenuItem, this.plainTextMenuItem, this.formatSeparator,
+            this.copyClipboardMenuItem, this.saveFileMenuItem, this.saveSocialPngMenuItem, this.saveFullPngMenuItem});
+            this.blockContextMenu.Name = "blockContextMenu";
+            this.promptAndAnswerMenuItem.Checked = true;
+            this.promptAndAnswerMenuItem.Tag = AIChatViewer.BlockCopyScope.PromptAndAnswer;
+            this.promptAndAnswerMenuItem.Click += new System.EventHandler(this.scopeMenuItem_Click);
+            this.promptOnlyMenuItem.Tag = AIChatViewer.BlockCopyScope.PromptOnly;
+            this.promptOnlyMenuItem.Click += new System.EventHandler(this.scopeMenuItem_Click);
+            this.answerOnlyMenuItem.Tag = AIChatViewer.BlockCopyScope.AnswerOnly;
+            this.answerOnlyMenuItem.Click += new System.EventHandler(this.scopeMenuItem_Click);
+            this.markdownMenuItem.Checked = true;
+            this.markdownMenuItem.Tag = AIChatViewer.BlockCopyFormat.Markdown;
+            this.markdownMenuItem.Click += new System.EventHandler(this.formatMenuItem_Click);
+            this.plainTextMenuItem.Tag = AIChatViewer.BlockCopyFormat.PlainText;
+            this.plainTextMenuItem.Click += new System.EventHandler(this.formatMenuItem_Click);
+            this.copyClipboardMenuItem.Click += new System.EventHandler(this.copyClipboardMenuItem_Click);
+            this.saveFileMenuItem.Click += new System.EventHandler(this.saveFileMenuItem_Click);
+            this.saveSocialPngMenuItem.Click += new System.EventHandler(this.saveSocialPngMenuItem_Click);
+            this.saveFullPngMenuItem.Click += new System.EventHandler(this.saveFullPngMenuItem_Click);
             // 
             // searchTabPage: results fill what the keyword row and the filter panel leave
             // 
@@ -272,5 +309,17 @@ namespace AIChatViewer
         private System.Windows.Forms.ColumnHeader dateColumnHeader;
         private System.Windows.Forms.ColumnHeader titleColumnHeader;
         private Microsoft.Web.WebView2.WinForms.WebView2 webView21;
+        private System.Windows.Forms.ContextMenuStrip blockContextMenu;
+        private System.Windows.Forms.ToolStripMenuItem promptAndAnswerMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem promptOnlyMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem answerOnlyMenuItem;
+        private System.Windows.Forms.ToolStripSeparator scopeSeparator;
+        private System.Windows.Forms.ToolStripMenuItem markdownMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem plainTextMenuItem;
+        private System.Windows.Forms.ToolStripSeparator formatSeparator;
+        private System.Windows.Forms.ToolStripMenuItem copyClipboardMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveFileMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveSocialPngMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveFullPngMenuItem;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 
@@ -23,6 +24,8 @@ namespace AIChatViewer
 
         private readonly SearchManager searchManager = new SearchManager();
         private string[] lastKeywords = new string[0];
+        private BlockCopyScope copyScope = BlockCopyScope.PromptAndAnswer;
+        private BlockCopyFormat copyFormat = BlockCopyFormat.Markdown;
 
         public Form1()
         {
@@ -62,6 +65,15 @@ namespace AIChatViewer
             aiColumnHeader.Text = Localizer.Get("search.column.ai");
             dateColumnHeader.Text = Localizer.Get("search.column.date");
             titleColumnHeader.Text = Localizer.Get("search.column.title");
+            promptAndAnswerMenuItem.Text = Localizer.Get("block.scope.promptAndAnswer");
+            promptOnlyMenuItem.Text = Localizer.Get("block.scope.promptOnly");
+            answerOnlyMenuItem.Text = Localizer.Get("block.scope.answerOnly");
+            markdownMenuItem.Text = Localizer.Get("block.format.markdown");
+            plainTextMenuItem.Text = Localizer.Get("block.format.plainText");
+            copyClipboardMenuItem.Text = Localizer.Get("block.copyClipboard");
+            saveFileMenuItem.Text = Localizer.Get("block.saveFile");
+            saveSocialPngMenuItem.Text = Localizer.Get("block.saveSocialPng");
+            saveFullPngMenuItem.Text = Localizer.Get("block.saveFullPng");
             FillList(targetComboBox, "search.targetTypes");
             FillList(aiComboBox, "search.aiTargets");
         }
@@ -138,11 +150,16 @@ namespace AIChatViewer
             generator.makeClaudeNode(treeView1, ClaudeList);
         }
 
-        /// <summary>The page of a conversation node or Gemini day node; null for any other node.</summary>
+        /// <summary>
+        /// The page of a conversation node or Gemini day node, or of the conversation a block node
+        /// belongs to; null for any other node.
+        /// </summary>
         internal string BuildPageFor(TreeNode node)
         {
             switch (node?.Tag)
             {
+                case ConversationBlock _:
+                    return BuildPageFor(node.Parent);
                 case ChatSession session:
                     return HTMLGenerator.BuildChatGptHtml(session, FolderOf(Settings.gptPath));
                 case ClaudeConversation conversation:
@@ -159,11 +176,110 @@ namespace AIChatViewer
             return string.IsNullOrWhiteSpace(path) ? null : Path.GetDirectoryName(path);
         }
 
+        /// <summary>
+        /// The first time a conversation or Gemini day node is selected, one child node per block,
+        /// labelled by its prompt.
+        /// </summary>
+        internal void AddBlockNodes(TreeNode node)
+        {
+            if (node.Nodes.Count > 0)
+                return;
+            List<ConversationBlock> blocks;
+            switch (node.Tag)
+            {
+                case ChatSession session:
+                    blocks = ConversationBlockExtractor.FromChatGpt(session);
+                    break;
+                case ClaudeConversation conversation:
+                    blocks = ConversationBlockExtractor.FromClaude(conversation);
+                    break;
+                case TreeNodeData day when day.Day > 0:
+                    blocks = ConversationBlockExtractor.FromGeminiDay(day);
+                    break;
+                default:
+                    return;
+            }
+            foreach (var block in blocks)
+            {
+                string label = block.HasPrompt ? block.PromptText.Trim().Split('\n')[0] : HtmlLocalizationHelper.NoPrompt;
+                node.Nodes.Add(new TreeNode(label.Length > 60 ? label.Substring(0, 60) + "…" : label) { Tag = block, ContextMenuStrip = blockContextMenu });
+            }
+        }
+
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
             string html = BuildPageFor(e.Node);
             if (html != null)
                 webView21.NavigateToString(html);
+            AddBlockNodes(e.Node);
+            e.Node.Expand();
+        }
+
+        private void treeView1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            // The context menu acts on the selected node, so a right click selects first.
+            if (e.Button == MouseButtons.Right)
+                treeView1.SelectedNode = e.Node;
+        }
+
+        private void scopeMenuItem_Click(object sender, EventArgs e)
+        {
+            copyScope = (BlockCopyScope)((ToolStripMenuItem)sender).Tag;
+            foreach (var item in new[] { promptAndAnswerMenuItem, promptOnlyMenuItem, answerOnlyMenuItem })
+                item.Checked = item == sender;
+        }
+
+        private void formatMenuItem_Click(object sender, EventArgs e)
+        {
+            copyFormat = (BlockCopyFormat)((ToolStripMenuItem)sender).Tag;
+            markdownMenuItem.Checked = sender == markdownMenuItem;
+            plainTextMenuItem.Checked = sender == plainTextMenuItem;
+        }
+
+        private void copyClipboardMenuItem_Click(object sender, EventArgs e)
+        {
+            ExportSelectedBlock(BlockCopyOutput.Clipboard, BlockCopyPngMode.Social, null);
+        }
+
+        private void saveFileMenuItem_Click(object sender, EventArgs e)
+        {
+            ExportSelectedBlock(BlockCopyOutput.File, BlockCopyPngMode.Social, "block.fileFilter");
+        }
+
+        private void saveSocialPngMenuItem_Click(object sender, EventArgs e)
+        {
+            ExportSelectedBlock(BlockCopyOutput.Png, BlockCopyPngMode.Social, "block.pngFilter");
+        }
+
+        private void saveFullPngMenuItem_Click(object sender, EventArgs e)
+        {
+            ExportSelectedBlock(BlockCopyOutput.Png, BlockCopyPngMode.Full, "block.pngFilter");
+        }
+
+        /// <summary>Exports the selected block with the menu's scope and format; a file is asked for first.</summary>
+        private async void ExportSelectedBlock(BlockCopyOutput output, BlockCopyPngMode pngMode, string filterKey)
+        {
+            if (!(treeView1.SelectedNode?.Tag is ConversationBlock block))
+                return;
+            string path = null;
+            if (filterKey != null)
+            {
+                int filterIndex = output == BlockCopyOutput.File && copyFormat == BlockCopyFormat.PlainText ? 2 : 1;
+                using (var dialog = new SaveFileDialog { Filter = Localizer.Get(filterKey), FilterIndex = filterIndex })
+                {
+                    if (dialog.ShowDialog(this) != DialogResult.OK)
+                        return;
+                    path = dialog.FileName;
+                }
+            }
+            try
+            {
+                await BlockCopyExporter.ExportAsync(block, copyScope, copyFormat, output, pngMode, path);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ExternalException || ex is InvalidOperationException)
+            {
+                MessageBox.Show(this, Localizer.Format("block.failed", ex.Message), Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         private void openChatGptMenuItem_Click(object sender, EventArgs e)

@@ -40,23 +40,26 @@ namespace AIChatViewer.Tests
         [Fact]
         public void Loaders_BuildTheTreeWithCountsInLabels()
         {
-            var tree = new TreeView();
-            var generator = new NodeGenerator();
-            generator.makeGPTNode(tree, TestData.Gpt());
-            generator.makeGeminiNode(tree, TestData.Gemini());
-            generator.makeClaudeNode(tree, TestData.Claude());
+            UiThread.Run(() =>
+            {
+                var tree = new TreeView();
+                var generator = new NodeGenerator();
+                generator.makeGPTNode(tree, TestData.Gpt());
+                generator.makeGeminiNode(tree, TestData.Gemini());
+                generator.makeClaudeNode(tree, TestData.Claude());
 
-            Assert.Equal(new[] { "ChatGPT", "Gemini", "Claude" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            var gpt = tree.Nodes[0];
-            Assert.Equal(new[] { "2025/11 (2)", "2024/12 (1)" }, gpt.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            Assert.EndsWith("Cat", gpt.Nodes[0].Nodes[0].Text);
-            // The item without an answer is other activity and stays out.
-            var gemini = tree.Nodes[1];
-            Assert.Equal(new[] { "2025 (3)", "2024 (1)" }, gemini.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            Assert.Equal(new[] { "2025/11 (2)", "2025/10 (1)" }, gemini.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
-            Assert.Equal("2025/11/03 (2)", gemini.Nodes[0].Nodes[0].Nodes[0].Text);
-            var claude = tree.Nodes[2];
-            Assert.Equal(new[] { "2025/09 (1)", "2024/05 (1)" }, claude.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "ChatGPT", "Gemini", "Claude" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                var gpt = tree.Nodes[0];
+                Assert.Equal(new[] { "2025/11 (2)", "2024/12 (1)" }, gpt.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.EndsWith("Cat", gpt.Nodes[0].Nodes[0].Text);
+                // The item without an answer is other activity and stays out.
+                var gemini = tree.Nodes[1];
+                Assert.Equal(new[] { "2025 (3)", "2024 (1)" }, gemini.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "2025/11 (2)", "2025/10 (1)" }, gemini.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal("2025/11/03 (2)", gemini.Nodes[0].Nodes[0].Nodes[0].Text);
+                var claude = tree.Nodes[2];
+                Assert.Equal(new[] { "2025/09 (1)", "2024/05 (1)" }, claude.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            });
         }
 
         [Fact]
@@ -90,22 +93,21 @@ namespace AIChatViewer.Tests
         [Fact]
         public void Form1_UnreadableExportGivesAnErrorAndTheOthersLoad()
         {
-            using (var form = new Form1())
+            UiThread.Run(() =>
             {
-                form.Settings = new JsonData
+                using (var form = new Form1())
                 {
-                    gptPath = TestData.PathOf("not-json.json"),
-                    geminiPath = TestData.PathOf("gemini/MyActivity.json"),
-                    claudePath = TestData.PathOf("claude/conversations.json")
-                };
-                var errors = form.LoadSources();
-                form.RebuildTree();
+                    form.Settings = TestData.Settings();
+                    form.Settings.gptPath = TestData.PathOf("not-json.json");
+                    var errors = form.LoadSources();
+                    form.RebuildTree();
 
-                Assert.Contains("not-json.json", Assert.Single(errors));
-                Assert.Equal(new[] { "Gemini", "Claude" }, form.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                var conversation = form.Tree.Nodes[1].Nodes[0].Nodes[0];
-                Assert.Contains("Explain ownership", form.BuildPageFor(conversation));
-            }
+                    Assert.Contains("not-json.json", Assert.Single(errors));
+                    Assert.Equal(new[] { "Gemini", "Claude" }, form.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    var conversation = form.Tree.Nodes[1].Nodes[0].Nodes[0];
+                    Assert.Contains("Explain ownership", form.BuildPageFor(conversation));
+                }
+            });
         }
 
         [Fact]

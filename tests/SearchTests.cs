@@ -18,32 +18,30 @@ namespace AIChatViewer.Tests
         [Fact]
         public void Search_FindsHitsOfEveryAiNewestFirstAndJumpsToTheirNodes()
         {
-            using (var form = new Form1())
+            UiThread.Run(() =>
             {
-                form.Settings = new JsonData
+                using (var form = new Form1())
                 {
-                    gptPath = TestData.PathOf("gpt/conversations.json"),
-                    geminiPath = TestData.PathOf("gemini/MyActivity.json"),
-                    claudePath = TestData.PathOf("claude/conversations.json")
-                };
-                form.LoadSources();
-                form.RebuildTree();
+                    form.Settings = TestData.Settings();
+                    form.LoadSources();
+                    form.RebuildTree();
 
-                form.RestoreCondition(new SearchCondition { Keyword = "explain" });
-                var hits = form.RunSearch();
-                Assert.Equal(new[] { "Gemini", "Claude" }, hits.Select(h => h.SourceAI));
-                Assert.Equal("2025/11/03 (2)", form.FindNode(hits[0]).Text);
-                Assert.Same(hits[1].RawData, form.FindNode(hits[1]).Tag);
+                    form.RestoreCondition(new SearchCondition { Keyword = "explain" });
+                    var hits = form.RunSearch();
+                    Assert.Equal(new[] { "Gemini", "Claude" }, hits.Select(h => h.SourceAI));
+                    Assert.Equal("2025/11/03 (2)", form.FindNode(hits[0]).Text);
+                    Assert.Same(hits[1].RawData, form.FindNode(hits[1]).Tag);
 
-                form.RestoreCondition(new SearchCondition { Keyword = "review notes", HasAttachment = true, AITarget = AITargetType.ChatGPT });
-                Assert.Equal("Sorting", Assert.Single(form.RunSearch()).Title);
-                form.RestoreCondition(new SearchCondition { Keyword = "own", HasCode = true, StartDate = new DateTime(2025, 9, 1), TargetType = SearchTargetType.PromptOnly });
-                Assert.Equal("Rust ownership", Assert.Single(form.RunSearch()).Title);
+                    form.RestoreCondition(new SearchCondition { Keyword = "review notes", HasAttachment = true, AITarget = AITargetType.ChatGPT });
+                    Assert.Equal("Sorting", Assert.Single(form.RunSearch()).Title);
+                    form.RestoreCondition(new SearchCondition { Keyword = "own", HasCode = true, StartDate = new DateTime(2025, 9, 1), TargetType = SearchTargetType.PromptOnly });
+                    Assert.Equal("Rust ownership", Assert.Single(form.RunSearch()).Title);
 
-                form.RestoreCondition(new SearchCondition { Keyword = " " });
-                Assert.Empty(form.RunSearch());
-                Assert.Equal(3, form.History.GetAllDisplayStrings().Count);
-            }
+                    form.RestoreCondition(new SearchCondition { Keyword = " " });
+                    Assert.Empty(form.RunSearch());
+                    Assert.Equal(3, form.History.GetAllDisplayStrings().Count);
+                }
+            });
         }
 
         [Fact]
@@ -70,6 +68,11 @@ namespace AIChatViewer.Tests
 
         [Fact]
         public void ColumnSort_NumbersAsNumbersAndASecondClickReverses()
+        {
+            UiThread.Run(ColumnSort);
+        }
+
+        private static void ColumnSort()
         {
             var list = new ClickableListView();
             // Mono sorts only once the control has a window handle.
