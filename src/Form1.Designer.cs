@@ -34,6 +34,9 @@ namespace AIChatViewer
             this.openClaudeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.debugMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.switchLocaleMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.runSearchTestsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.tabControl1 = new System.Windows.Forms.TabControl();
             this.treeTabPage = new System.Windows.Forms.TabPage();
@@ -87,7 +90,8 @@ namespace AIChatViewer
             // menuStrip1
             // 
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.fileMenuItem});
+            this.fileMenuItem,
+            this.debugMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
             this.menuStrip1.Size = new System.Drawing.Size(1200, 24);
@@ -109,6 +113,17 @@ namespace AIChatViewer
             this.openClaudeMenuItem.Click += new System.EventHandler(this.openClaudeMenuItem_Click);
             this.exitMenuItem.Name = "exitMenuItem";
             this.exitMenuItem.Click += new System.EventHandler(this.exitMenuItem_Click);
+            // 
+            // debugMenuItem
+            // 
+            this.debugMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.switchLocaleMenuItem,
+            this.runSearchTestsMenuItem});
+            this.debugMenuItem.Name = "debugMenuItem";
+            this.switchLocaleMenuItem.Name = "switchLocaleMenuItem";
+            this.switchLocaleMenuItem.Click += new System.EventHandler(this.switchLocaleMenuItem_Click);
+            this.runSearchTestsMenuItem.Name = "runSearchTestsMenuItem";
+            this.runSearchTestsMenuItem.Click += new System.EventHandler(this.runSearchTestsMenuItem_Click);
             // 
             // splitContainer1
             // 
@@ -282,6 +297,9 @@ namespace AIChatViewer
         private System.Windows.Forms.ToolStripMenuItem openClaudeMenuItem;
         private System.Windows.Forms.ToolStripSeparator fileSeparator;
         private System.Windows.Forms.ToolStripMenuItem exitMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem debugMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem switchLocaleMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem runSearchTestsMenuItem;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.TabControl tabControl1;
         private System.Windows.Forms.TabPage treeTabPage;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -26,6 +27,8 @@ namespace AIChatViewer
         private string[] lastKeywords = new string[0];
         private BlockCopyScope copyScope = BlockCopyScope.PromptAndAnswer;
         private BlockCopyFormat copyFormat = BlockCopyFormat.Markdown;
+        /// <summary>Builds the page shown now again, so a locale switch can redraw it.</summary>
+        private Func<string> currentPage;
 
         public Form1()
         {
@@ -51,6 +54,9 @@ namespace AIChatViewer
             openGeminiMenuItem.Text = Localizer.Get("menu.openGemini");
             openClaudeMenuItem.Text = Localizer.Get("menu.openClaude");
             exitMenuItem.Text = Localizer.Get("menu.exit");
+            debugMenuItem.Text = Localizer.Get("menu.debug");
+            switchLocaleMenuItem.Text = Localizer.Get("menu.switchLocale");
+            runSearchTestsMenuItem.Text = Localizer.Get("menu.runSearchTests");
             treeTabPage.Text = Localizer.Get("tab.tree");
             searchTabPage.Text = Localizer.Get("tab.search");
             searchButton.Text = Localizer.Get("search.button");
@@ -206,11 +212,21 @@ namespace AIChatViewer
             }
         }
 
+        /// <summary>Shows the page the function builds, unless it builds none.</summary>
+        private void ShowPage(Func<string> page)
+        {
+            string html = page();
+            if (html != null)
+            {
+                currentPage = page;
+                webView21.NavigateToString(html);
+            }
+        }
+
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            string html = BuildPageFor(e.Node);
-            if (html != null)
-                webView21.NavigateToString(html);
+            var node = e.Node;
+            ShowPage(() => BuildPageFor(node));
             AddBlockNodes(e.Node);
             e.Node.Expand();
         }
@@ -463,8 +479,9 @@ namespace AIChatViewer
         private void resultsListView_SelectedIndexChanged(object sender, EventArgs e)
         {
             var result = SelectedResult;
+            var keywords = lastKeywords;
             if (result != null)
-                webView21.NavigateToString(HTMLGenerator.BuildSearchResultHtml(result, lastKeywords, FolderOf(Settings.gptPath), FolderOf(Settings.geminiPath)));
+                ShowPage(() => HTMLGenerator.BuildSearchResultHtml(result, keywords, FolderOf(Settings.gptPath), FolderOf(Settings.geminiPath)));
         }
 
         private void resultsListView_DoubleClick(object sender, EventArgs e)
@@ -477,6 +494,28 @@ namespace AIChatViewer
                 node.EnsureVisible();
                 treeView1.Focus();
             }
+        }
+
+        /// <summary>Loads another locale and sets every text, the tree and the page shown again.</summary>
+        internal void SwitchLocale(string localeCode)
+        {
+            Localizer.Reload(localeCode);
+            ApplyTexts();
+            RebuildTree();
+            if (currentPage != null)
+                ShowPage(currentPage);
+        }
+
+        private void switchLocaleMenuItem_Click(object sender, EventArgs e)
+        {
+            if (LocaleDebugHelper.TryPromptLocale(out string localeCode))
+                SwitchLocale(localeCode);
+        }
+
+        private void runSearchTestsMenuItem_Click(object sender, EventArgs e)
+        {
+            string report = WebUtility.HtmlEncode(SearchLogicTester.RunAllTests());
+            ShowPage(() => "<!DOCTYPE html>\n<html>\n<head>\n<meta charset='utf-8'>\n</head>\n<body>\n<pre>" + report + "</pre>\n</body>\n</html>\n");
         }
 
         private void exitMenuItem_Click(object sender, EventArgs e)
