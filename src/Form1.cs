@@ -186,7 +186,7 @@ namespace AIChatViewer
         /// The first time a conversation or Gemini day node is selected, one child node per block,
         /// labelled by its prompt.
         /// </summary>
-        internal void AddBlockNodes(TreeNode node)
+        private void AddBlockNodes(TreeNode node)
         {
             if (node.Nodes.Count > 0)
                 return;

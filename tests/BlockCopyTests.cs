@@ -26,10 +26,10 @@ namespace AIChatViewer.Tests
                 using (var form = new Form1())
                 {
                     form.Settings = TestData.Settings();
-                    form.LoadSources();
-                    form.RebuildTree();
+                    // Shown, as the program shows it: Load reads the exports and builds the tree.
+                    form.Show();
                     var sorting = form.Tree.Nodes[0].Nodes[0].Nodes[1];
-                    form.AddBlockNodes(sorting);
+                    form.Tree.SelectedNode = sorting;
                     Assert.Equal(new[] { "How do I sort a list?", "Review my notes" }, sorting.Nodes.Cast<TreeNode>().Select(n => n.Text));
                     Assert.Contains("How do I sort a list?", form.BuildPageFor(sorting.Nodes[1]));
 

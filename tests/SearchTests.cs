@@ -34,7 +34,7 @@ namespace AIChatViewer.Tests
 
                     form.RestoreCondition(new SearchCondition { Keyword = "review notes", HasAttachment = true, AITarget = AITargetType.ChatGPT });
                     Assert.Equal("Sorting", Assert.Single(form.RunSearch()).Title);
-                    form.RestoreCondition(new SearchCondition { Keyword = "own", HasCode = true, StartDate = new DateTime(2025, 9, 1), TargetType = SearchTargetType.PromptOnly });
+                    form.RestoreCondition(new SearchCondition { Keyword = "explain", AITarget = AITargetType.Claude, HasCode = true, StartDate = new DateTime(2025, 9, 1), TargetType = SearchTargetType.PromptOnly });
                     Assert.Equal("Rust ownership", Assert.Single(form.RunSearch()).Title);
 
                     form.RestoreCondition(new SearchCondition { Keyword = " " });

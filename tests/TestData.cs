@@ -64,10 +64,12 @@ namespace AIChatViewer.Tests
         {
             Exception error = null;
             var done = new ManualResetEventSlim();
+            // A failure thrown before the first await goes into the task too, not out of the thread.
+            async Task Guarded() => await work();
             Queue.Add(() =>
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                work().ContinueWith(t => { error = t.Exception; Application.ExitThread(); }, TaskScheduler.FromCurrentSynchronizationContext());
+                Guarded().ContinueWith(t => { error = t.Exception; Application.ExitThread(); }, TaskScheduler.FromCurrentSynchronizationContext());
                 Application.Run();
                 done.Set();
             });
