@@ -113,7 +113,7 @@ namespace AIChatViewer
         internal static List<T> LoadJsonList<T>(string path)
         {
             var list = JsonConvert.DeserializeObject<List<T>>(File.ReadAllText(path, Encoding.UTF8));
-            return list ?? throw new InvalidDataException(path);
+            return list ?? throw new JsonSerializationException("No list in " + path);
         }
 
         /// <summary>

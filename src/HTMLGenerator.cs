@@ -189,7 +189,7 @@ COPYLINES
         }
 
         /// <summary>A block's answer as HTML: Markdown rendered, else the Gemini HTML, else a placeholder.</summary>
-        public static string AnswerToHtml(ConversationBlock block)
+        private static string AnswerToHtml(ConversationBlock block)
         {
             if (!string.IsNullOrWhiteSpace(block.AnswerMarkdown))
                 return Markdown.ToHtml(block.AnswerMarkdown, SearchManager.s_pipeline);
@@ -200,7 +200,7 @@ COPYLINES
         }
 
         /// <summary>highlight.js and its theme, copied beside the exe by the build.</summary>
-        public static string HighlightAssets()
+        private static string HighlightAssets()
         {
             return "<style>" + ReadAsset("github.min.css") + "</style>\n<script>" + ReadAsset("highlight.min.js") + "</script>\n";
         }
