@@ -46,7 +46,7 @@ namespace AIChatViewer
         }
 
         /// <summary>Sets every text of the window from the current locale.</summary>
-        internal void ApplyTexts()
+        private void ApplyTexts()
         {
             Text = Localizer.Get("app.title");
             fileMenuItem.Text = Localizer.Get("menu.file");
