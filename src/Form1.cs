@@ -338,7 +338,7 @@ namespace AIChatViewer
         }
 
         /// <summary>The condition the search controls hold; the defaults when the filters are off.</summary>
-        internal SearchCondition BuildCondition()
+        private SearchCondition BuildCondition()
         {
             var condition = new SearchCondition { Keyword = keywordComboBox.Text };
             if (advancedCheckBox.Checked)
