@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace AIChatViewer
 {
@@ -30,10 +31,10 @@ namespace AIChatViewer
             // "2024-03-05", the localized day label, "20240305".
             return new[]
             {
-                date.ToString("yyyy/MM/dd"),
-                date.ToString("yyyy-MM-dd"),
+                date.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture),
+                date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
                 FormatDateLabel(date.Year, date.Month, date.Day),
-                date.ToString("yyyyMMdd")
+                date.ToString("yyyyMMdd", CultureInfo.InvariantCulture)
             };
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -42,6 +43,21 @@ namespace AIChatViewer.Tests
                     Assert.Equal(3, form.History.GetAllDisplayStrings().Count);
                 }
             });
+
+            // A Gemini day is looked up by its slash date and Gregorian year in any culture.
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                foreach (var name in new[] { "de-DE", "th-TH" })
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo(name);
+                    Assert.Equal(new[] { "2025/11/03", "2025-11-03", "2025/11/03", "20251103" }, TreeLabelFormatter.GetGeminiTreeDateSearchPatterns(new DateTime(2025, 11, 3)));
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
