@@ -18,7 +18,7 @@ namespace AIChatViewer
 
         internal JsonData Settings { get; set; }
         internal List<ChatSession> GptList { get; private set; } = new List<ChatSession>();
-        internal List<Class1> GeminiList { get; private set; } = new List<Class1>();
+        internal List<GeminiActivity> GeminiList { get; private set; } = new List<GeminiActivity>();
         internal List<ClaudeConversation> ClaudeList { get; private set; } = new List<ClaudeConversation>();
         internal TreeView Tree => treeView1;
         internal SearchHistoryManager History { get; } = new SearchHistoryManager();
@@ -419,7 +419,7 @@ namespace AIChatViewer
         {
             foreach (var node in AllNodes(treeView1.Nodes))
             {
-                if (result.RawData is Class1)
+                if (result.RawData is GeminiActivity)
                 {
                     if (result.Date.HasValue && node.Tag is TreeNodeData day && day.Day > 0
                         && TreeLabelFormatter.GetGeminiTreeDateSearchPatterns(result.Date.Value).Any(node.Text.Contains))

@@ -8,7 +8,7 @@ namespace AIChatViewer
     /// <summary>
     /// One activity item of a Gemini export (Google Takeout, My Activity, MyActivity.json).
     /// </summary>
-    public class Class1
+    public class GeminiActivity
     {
         /// <summary>The prompt, behind the activity prefix ("Prompted " in English exports).</summary>
         [JsonProperty("title")]
@@ -49,7 +49,7 @@ namespace AIChatViewer
         public int Month { get; set; }
         public int Day { get; set; }
         public int count { get; set; }
-        public List<Class1> Items { get; set; }
+        public List<GeminiActivity> Items { get; set; }
     }
 
     public class GeminiConverter
@@ -57,9 +57,9 @@ namespace AIChatViewer
         private const string PromptedPrefix = "Prompted ";
 
         /// <summary>Reads MyActivity.json; throws when the file cannot be read or parsed.</summary>
-        public List<Class1> Load(string path)
+        public List<GeminiActivity> Load(string path)
         {
-            return GPTConverter.LoadJsonList<Class1>(path);
+            return GPTConverter.LoadJsonList<GeminiActivity>(path);
         }
 
         /// <summary>The title without the activity prefix.</summary>
@@ -70,31 +70,31 @@ namespace AIChatViewer
             return title;
         }
 
-        public List<TreeNodeData> getYearTreeData(List<Class1> items)
+        public List<TreeNodeData> getYearTreeData(List<GeminiActivity> items)
         {
             return Group(Conversations(items), t => new DateTime(t.Year, 1, 1));
         }
 
-        public List<TreeNodeData> getMonthTreeData(DateTime yearStart, List<Class1> items)
+        public List<TreeNodeData> getMonthTreeData(DateTime yearStart, List<GeminiActivity> items)
         {
             return Group(Conversations(items).Where(i => i.Time.ToLocalTime().Year == yearStart.Year),
                 t => new DateTime(t.Year, t.Month, 1), month: true);
         }
 
-        public List<TreeNodeData> getDayTreeData(DateTime monthStart, List<Class1> items)
+        public List<TreeNodeData> getDayTreeData(DateTime monthStart, List<GeminiActivity> items)
         {
             return Group(Conversations(items).Where(i => i.Time.ToLocalTime().Year == monthStart.Year && i.Time.ToLocalTime().Month == monthStart.Month),
                 t => t.Date, month: true, day: true);
         }
 
         /// <summary>Items without an answer are other activity and stay out of the tree.</summary>
-        private static IEnumerable<Class1> Conversations(List<Class1> items)
+        private static IEnumerable<GeminiActivity> Conversations(List<GeminiActivity> items)
         {
-            return (items ?? new List<Class1>()).Where(i => i.SafeHtmlItems != null && i.SafeHtmlItems.Length > 0);
+            return (items ?? new List<GeminiActivity>()).Where(i => i.SafeHtmlItems != null && i.SafeHtmlItems.Length > 0);
         }
 
         /// <summary>Groups by local time, newest group first; the items of a group in time order.</summary>
-        private static List<TreeNodeData> Group(IEnumerable<Class1> items, Func<DateTime, DateTime> key, bool month = false, bool day = false)
+        private static List<TreeNodeData> Group(IEnumerable<GeminiActivity> items, Func<DateTime, DateTime> key, bool month = false, bool day = false)
         {
             return items
                 .OrderBy(i => i.Time)

@@ -112,7 +112,7 @@ COPYLINES
             }
         }
 
-        public static bool GeminiHasAttachments(Class1 item)
+        public static bool GeminiHasAttachments(GeminiActivity item)
         {
             return item?.Subtitles != null && item.Subtitles.Any(s => !string.IsNullOrEmpty(s?.Url));
         }
@@ -180,8 +180,8 @@ COPYLINES
                     return BuildChatGptHtml(session, gptFolder, script);
                 case ClaudeConversation conversation:
                     return BuildClaudeHtml(conversation, script);
-                case Class1 item:
-                    var day = new TreeNodeData { Items = new List<Class1> { item } };
+                case GeminiActivity item:
+                    var day = new TreeNodeData { Items = new List<GeminiActivity> { item } };
                     return BuildGeminiDayHtml(day, geminiFolder, script);
                 default:
                     return "";

@@ -6,7 +6,7 @@ namespace AIChatViewer
 {
     public class NodeGenerator
     {
-        public void makeGeminiNode(TreeView treeView1, List<Class1> geminidata)
+        public void makeGeminiNode(TreeView treeView1, List<GeminiActivity> geminidata)
         {
             GeminiConverter gconverter = new GeminiConverter();
 

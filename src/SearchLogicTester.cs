@@ -34,7 +34,7 @@ namespace AIChatViewer
             // Each Gemini mock mirrors the ChatGPT mock at the same index: title as prompt, html
             // as reply, same date. That is why most expected counts come in pairs, one from each
             // source.
-            List<Class1> geminiList = CreateGeminiMockData();
+            List<GeminiActivity> geminiList = CreateGeminiMockData();
 
             log.AppendLine("[モックデータ]");
             log.AppendLine(string.Format("  ChatGPT : {0} セッション (gpt_A〜gpt_F, gpt_ALL)", gptList.Count));
@@ -166,11 +166,11 @@ namespace AIChatViewer
         /// Titles here are the prompt text, because the Gemini search uses Title as the prompt in
         /// PromptOnly mode.
         /// </summary>
-        private static List<Class1> CreateGeminiMockData()
+        private static List<GeminiActivity> CreateGeminiMockData()
         {
             // Only gem_A and gem_ALL contain pre blocks, and only gem_D and gem_ALL have
             // subtitles, which the attachment check reads.
-            return new List<Class1>
+            return new List<GeminiActivity>
             {
                 MakeGeminiSession("WinForms の使い方を教えて",     "WinForms のサンプルです<pre>var f = new Form();</pre>", Dt(2025, 6, 15)),
                 MakeGeminiSession("WinForms の設計方法",            "設計のポイントは分離です",                               Dt(2025, 7, 20)),
@@ -500,13 +500,13 @@ namespace AIChatViewer
         /// <summary>
         /// The subtitle array is what the attachment check inspects; null means no attachment.
         /// </summary>
-        private static Class1 MakeGeminiSession(
+        private static GeminiActivity MakeGeminiSession(
             string title, string html, DateTime localDate,
             Subtitle[] subtitles = null)
         {
             // Stored as UTC; the search converts it back with ToLocalTime, so the local date stays
             // the same.
-            return new Class1
+            return new GeminiActivity
             {
                 Title     = title,
                 Time      = localDate.ToUniversalTime(),

@@ -29,7 +29,7 @@ namespace AIChatViewer
         /// blank or only spaces returns an empty list. Condition.Keyword must not be null. Results
         /// sort by date newest first; null dates go last.
         /// </summary>
-        public List<SearchResult> Search(SearchCondition condition, List<Class1> geminiList, List<ChatSession> gptList, List<ClaudeConversation> claudeList = null)
+        public List<SearchResult> Search(SearchCondition condition, List<GeminiActivity> geminiList, List<ChatSession> gptList, List<ClaudeConversation> claudeList = null)
         {
             var results = new List<SearchResult>();
             string[] keywords = condition.Keyword.Split(new[] { ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries);
@@ -70,7 +70,7 @@ namespace AIChatViewer
             }
         }
 
-        private void SearchGemini(List<SearchResult> results, string[] keywords, SearchCondition condition, List<Class1> geminiList)
+        private void SearchGemini(List<SearchResult> results, string[] keywords, SearchCondition condition, List<GeminiActivity> geminiList)
         {
             if (geminiList == null) return;
             foreach (var session in geminiList)
@@ -289,7 +289,7 @@ namespace AIChatViewer
             return CheckBlock();
         }
 
-        private static bool GeminiHasAttachment(Class1 session)
+        private static bool GeminiHasAttachment(GeminiActivity session)
         {
             return HTMLGenerator.GeminiHasAttachments(session);
         }
@@ -299,7 +299,7 @@ namespace AIChatViewer
         /// every check wins. In PromptOnly mode the title is the prompt, and the code check looks
         /// only at the item html.
         /// </summary>
-        private static bool IsStrictMatchGemini(Class1 session, string[] keywords, SearchTargetType targetType, bool hasCode = false, string excludeKeyword = "")
+        private static bool IsStrictMatchGemini(GeminiActivity session, string[] keywords, SearchTargetType targetType, bool hasCode = false, string excludeKeyword = "")
         {
             if (session.SafeHtmlItems == null) return false;
             foreach (var item in session.SafeHtmlItems)

@@ -19,7 +19,7 @@ namespace AIChatViewer.Tests
 
         public static List<ChatSession> Gpt() => new GPTConverter().Load(PathOf("gpt/conversations.json"));
 
-        public static List<Class1> Gemini() => new GeminiConverter().Load(PathOf("gemini/MyActivity.json"));
+        public static List<GeminiActivity> Gemini() => new GeminiConverter().Load(PathOf("gemini/MyActivity.json"));
 
         /// <summary>Settings pointing at the three test exports.</summary>
         public static JsonData Settings() => new JsonData
